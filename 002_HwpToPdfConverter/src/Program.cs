@@ -111,10 +111,10 @@ namespace HwpToPdfConverter
                     }
                 }
 
-                // A bare file name as target gives an empty directory, which Directory.Exists
-                // rejects and CreateDirectory throws on.
+                // A bare file name as target has no directory part, so creation is skipped and the
+                // file goes to the working directory.
                 var directory = Path.GetDirectoryName(target);
-                if (!Directory.Exists(directory))
+                if (!string.IsNullOrWhiteSpace(directory) && !Directory.Exists(directory))
                 {
                     Directory.CreateDirectory(directory);
                 }
