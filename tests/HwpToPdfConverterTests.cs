@@ -97,6 +97,13 @@ namespace Tests
 
             Run(CopyProgram("{\"OutputType\": \"pdf\", \"TargetOverWrite\": true}"), dir, home, source);
             Assert.Contains("Hancom sample text", Programs.PdfText(target));
+
+            // Overwrite replaces the target of the configured type, written in that type.
+            var docx = Path.Combine(dir, "a.docx");
+            File.WriteAllText(docx, "old");
+            Run(CopyProgram("{\"OutputType\": \"docx\", \"TargetOverWrite\": true}"), dir, home, source);
+            Assert.Contains("word/document.xml", File.ReadAllText(docx));
+            Assert.Contains("Hancom sample text", Programs.PdfText(target));
         }
 
         [Fact]
@@ -106,10 +113,11 @@ namespace Tests
             var source = Document(dir, "a.hwp");
             File.WriteAllText(Path.Combine(dir, "a.pdf"), "old");
 
-            // The default output type names a.docx as target, so the existing a.pdf is no obstacle.
+            // The default output type writes a.docx and leaves the existing a.pdf alone.
             Run(CopyProgram(null), dir, InstalledHome(), source);
 
-            Assert.Contains("Hancom sample text", Programs.PdfText(Path.Combine(dir, "a.pdf")));
+            Assert.Contains("word/document.xml", File.ReadAllText(Path.Combine(dir, "a.docx")));
+            Assert.Equal("old", File.ReadAllText(Path.Combine(dir, "a.pdf")));
         }
 
         [Fact]
@@ -126,6 +134,9 @@ namespace Tests
             Assert.Contains("Not installed HNC", Run(Programs.BinDir, dir, Programs.NewDir(), source));
             Assert.Contains("Not found module : ", Run(CopyProgram(null, withModule: false), dir, home, source));
             Assert.Contains("Not supported file type : a.txt", Run(Programs.BinDir, dir, home, Document(dir, "a.txt")));
+            var failed = Programs.Run(Path.Combine(CopyProgram("{\"OutputType\": \"csv\"}"), "HwpToPdfConverter.exe"), dir, home, source);
+            Assert.Contains("변환 실패", failed.Output);
+            Assert.NotEqual(0, failed.Exit);
         }
     }
 }

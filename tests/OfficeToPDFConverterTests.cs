@@ -54,8 +54,12 @@ namespace Tests
             var dir = Programs.NewDir();
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "text");
 
-            Assert.Contains("Operation Error : ", Run(dir, "missing.docx"));
-            Assert.Contains("Not supported file format..", Run(dir, "notes.txt"));
+            var missing = Programs.Run(Exe, dir, dir, "missing.docx");
+            Assert.Contains("Operation Error : ", missing.Output);
+            Assert.Equal(255, missing.Exit);
+            var unsupported = Programs.Run(Exe, dir, dir, "notes.txt");
+            Assert.Contains("Not supported file format..", unsupported.Output);
+            Assert.Equal(255, unsupported.Exit);
             var usage = Programs.Run(Exe, dir, dir);
             Assert.Equal(255, usage.Exit);
             Assert.Contains("arg[0]", usage.Output);

@@ -151,9 +151,9 @@ namespace OfficeToPDFConverter
                 targetPDF = Path.ChangeExtension(sourcePath, ".pdf");
             }
 
-            // The suffix check is case-sensitive, so a target ending in ".PDF" becomes
-            // "x.PDF.pdf". A target "out\report" becomes "out\report.pdf".
-            if (!targetPDF.EndsWith(".pdf"))
+            // The suffix check ignores case, so a target ending in ".PDF" is kept. A target
+            // "out\report" becomes "out\report.pdf".
+            if (!targetPDF.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
             {
                 targetPDF += ".pdf";                
             }
@@ -229,19 +229,18 @@ namespace OfficeToPDFConverter
                         break;
                     default:
                         Console.WriteLine("Not supported file format..");
-                        break;
+                        return -1;
                 }
-                // For an unsupported format the result stays empty and this still prints, with
-                // nothing after the label.
                 Console.WriteLine("Created : " + result);
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Operation Error : " + ex.Message);
+                return -1;
             }
 
-            // Every run that gets past the argument check returns 0, including failed conversions;
-            // only a missing argument returns -1.
+            // Only a created PDF returns 0; a missing argument, an unsupported format and a failed
+            // conversion return -1.
             return 0;
         }
     }

@@ -157,38 +157,42 @@ namespace HwpToPdfConverter
             }
 
             HwpObject hwpObj = new HwpObject();
-            // Hides the automation window so the conversion runs without showing the editor.
-            hwpObj.XHwpWindows.Active_XHwpWindow.Visible = 0;
-
-            //보안모듈 등록
-            hwpObj.RegisterModule("FilePathCheckDLL", Path.GetFileNameWithoutExtension(_fileChecker));
-            //경고창 숨김
-            hwpObj.SetMessageBoxMode(0x00222221);
-
-            //---------한글 컨트롤-----------
-            //한글 오픈
-            hwpObj.Open(source, hwpType.ToUpper(), "lock:false;forceopen:true;");
-            //한글을 PDF로 저장한다.
-
-            target = Path.ChangeExtension(target, "pdf");
-            // The extension was forced to "pdf" just above, so the configured output type only
-            // picks the default target name and passes the support check; the file written is
-            // always PDF.
-            var result = hwpObj.SaveAs(target, "PDF", "");
-            if (!result)
+            try
             {
-                Console.WriteLine($"변환 실패");
+                // Hides the automation window so the conversion runs without showing the editor.
+                hwpObj.XHwpWindows.Active_XHwpWindow.Visible = 0;
+
+                //보안모듈 등록
+                hwpObj.RegisterModule("FilePathCheckDLL", Path.GetFileNameWithoutExtension(_fileChecker));
+                //경고창 숨김
+                hwpObj.SetMessageBoxMode(0x00222221);
+
+                //---------한글 컨트롤-----------
+                //한글 오픈
+                var opened = hwpObj.Open(source, hwpType.ToUpper(), "lock:false;forceopen:true;");
+                //한글을 설정된 형식(OutputType)으로 target에 저장한다.
+
+                // A document that failed to open is not saved, and either failure ends the process
+                // with exit code 1.
+                var result = opened && hwpObj.SaveAs(target, _config.OutputType.TrimStart('.').ToUpper(), "");
+                if (!result)
+                {
+                    Console.WriteLine($"변환 실패");
+                    Environment.ExitCode = 1;
+                }
             }
+            finally
+            {
+                //문서닫기
+                hwpObj.Clear(0);
 
-            //문서닫기
-            hwpObj.Clear(0);
+                //한글 종료
+                hwpObj.Quit();
+                //---------한글 컨트롤 끝-----------
 
-            //한글 종료
-            hwpObj.Quit();
-            //---------한글 컨트롤 끝-----------
-
-            //리소스 해제
-            Marshal.ReleaseComObject(hwpObj);
+                //리소스 해제
+                Marshal.ReleaseComObject(hwpObj);
+            }
         }
 
 
