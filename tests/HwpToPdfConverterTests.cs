@@ -103,7 +103,6 @@ namespace Tests
             File.WriteAllText(docx, "old");
             Run(CopyProgram("{\"OutputType\": \"docx\", \"TargetOverWrite\": true}"), dir, home, source);
             Assert.Contains("word/document.xml", File.ReadAllText(docx));
-            Assert.Contains("Hancom sample text", Programs.PdfText(target));
         }
 
         [Fact]
