@@ -79,17 +79,14 @@ namespace OfficeToPDFConverter
 
             var AppWord = new Word.Application() { Visible = false };
 
-            object _ReadOnly = true;
-            object _Visible = false;
-            object missing = Missing.Value;
             Word.Document document = null;
 
             try
             {
                 document = AppWord.Documents.Open(
                     FileName: sourceFileInfo.FullName
-                    , ReadOnly: _ReadOnly
-                    , Visible: _Visible
+                    , ReadOnly: true
+                    , Visible: false
                     );
 
                 document.ExportAsFixedFormat(OutputFileName: targetPDF
@@ -106,7 +103,7 @@ namespace OfficeToPDFConverter
                           , DocStructureTags: true
                           , BitmapMissingFonts: true
                           , UseISO19005_1: false
-                          , FixedFormatExtClassPtr: missing
+                          , FixedFormatExtClassPtr: Missing.Value
                           );
             }
             catch (Exception)
