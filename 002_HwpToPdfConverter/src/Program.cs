@@ -22,8 +22,7 @@ namespace HwpToPdfConverter
                 // string.
                 if (outputType.StartsWith('.') || outputType.Contains('.'))
                 {
-                    var ext = Path.GetExtension(outputType);
-                    return ext;
+                    return Path.GetExtension(outputType);
                 }
                 return "." + outputType;
             }
